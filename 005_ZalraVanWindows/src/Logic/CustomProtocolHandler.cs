@@ -1,0 +1,74 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using ZalraVan.Core.OperatingSystems;
+using ZalraVan.Windows.Enum;
+using ZalraVan.Windows.Exceptions;
+
+namespace ZalraVan.Windows.Logic;
+
+/// <summary>
+/// Starts the elevated helper next to the app to register or remove the zalravan link protocol,
+/// so this process never writes those keys itself.
+/// </summary>
+public class CustomProtocolHandler
+{
+    /// <summary>
+    /// Async void: callers cannot await this, and exceptions after the first await do not reach the
+    /// caller.
+    /// </summary>
+    public static async void RemoveCustomProtocolHandler(string currentAppPath)
+    {
+        // An empty default value under the open command is taken to mean the protocol is not
+        // registered, so there is nothing to remove.
+        if (RegistryAccess.GetRegistryValueFromSubKey(@"zalravan\shell\open\command", SubKeys.CurrentClassesRoot,
+                "") == String.Empty)
+            throw new RegistryKeyNotPresentException();
+
+        if (!File.Exists(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe")))
+            throw new FileNotFoundException(
+                $"Unable to load file: {Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe")}]");
+
+        ProcessStartInfo p = new ProcessStartInfo(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe"),
+            "RemoveCustomProtocolHandlerCommand");
+        p.WindowStyle = ProcessWindowStyle.Hidden;
+
+        if (Platform.IsWindows)
+        {
+            // The runas verb asks for elevation and only takes effect together with
+            // UseShellExecute.
+            p.Verb = "runas";
+            p.UseShellExecute = true;
+        }
+
+        var appProcess = Process.Start(p);
+        // If the start returns no process, nothing is awaited.
+        await appProcess?.WaitForExitAsync();
+    }
+
+    public static async void AddCustomProtocolHandler(string currentAppPath)
+    {
+        // A non-empty "URL Protocol" value means the protocol is already registered; this check
+        // throws the same exception type as the remove path.
+        if (RegistryAccess.GetRegistryValueFromSubKey(@"zalravan", SubKeys.CurrentClassesRoot,
+                "URL Protocol") != string.Empty)
+            throw new RegistryKeyNotPresentException();
+
+        if (!File.Exists(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe")))
+            throw new FileNotFoundException(
+                $"Unable to load file: {Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe")}]");
+
+        ProcessStartInfo p = new ProcessStartInfo(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe"),
+            "AddCustomProtocolHandlerCommand");
+        p.WindowStyle = ProcessWindowStyle.Hidden;
+
+        if (Platform.IsWindows)
+        {
+            p.Verb = "runas";
+            p.UseShellExecute = true;
+        }
+
+        var appProcess = Process.Start(p);
+        await appProcess?.WaitForExitAsync();
+    }
+}
