@@ -263,7 +263,7 @@ public class SettingsViewModel : ViewModelBase, IActivatableViewModel
             //Enable => Disable
 
             if (string.IsNullOrEmpty(RegistryAccess.GetRegistryValueFromSubKey(@"zalravan\shell\open\command",
-                    SubKeys.UserCurrent, "")))
+                    SubKeys.CurrentUser, "")))
                 Log.Warn("Settings say links are enabled, but seems disabled!");
 
             DisableZalraVanLinks();
@@ -275,7 +275,7 @@ public class SettingsViewModel : ViewModelBase, IActivatableViewModel
             //Disable => Enable
 
             if (!string.IsNullOrEmpty(RegistryAccess.GetRegistryValueFromSubKey(@"zalravan\shell\open\command",
-                    SubKeys.UserCurrent, "")))
+                    SubKeys.CurrentUser, "")))
                 Log.Warn("Settings say links are disabled, but seems enabled!");
 
             EnableZalraVanLinks();

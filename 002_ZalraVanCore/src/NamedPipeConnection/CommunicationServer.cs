@@ -29,8 +29,9 @@ namespace ZalraVan.Core.NamedPipeConnection
 
         ~CommunicationServer()
         {
-            PipeServerStream.Close();
-            PipeServerStream.Dispose();
+            // Null when the constructor refused the platform.
+            PipeServerStream?.Close();
+            PipeServerStream?.Dispose();
         }
 
         protected NamedPipeServerStream PipeServerStream

@@ -63,17 +63,17 @@ public class AddCustomProtocolHandlerAction : IElevatedAction
         try
         {
             //Add command-protocol registration to windows
-            RegistryAccess.AddRegistryKeyFromSubKey("zalravan", SubKeys.HKEY_CLASSES_ROOT);
+            RegistryAccess.AddRegistryKeyFromSubKey("zalravan", SubKeys.CurrentClassesRoot);
             // The empty "URL Protocol" value is what marks this key as a URL scheme rather than a
             // plain file class.
-            RegistryAccess.AddRegistryValueToSubkey("zalravan", SubKeys.HKEY_CLASSES_ROOT,
+            RegistryAccess.AddRegistryValueToSubkey("zalravan", SubKeys.CurrentClassesRoot,
                 new KeyValuePair<string, string>("URL Protocol", string.Empty));
 
             //load key from command to path, latter is also executed in registry
-            RegistryAccess.AddRegistryKeyFromSubKey(@"zalravan\shell\open\command", SubKeys.HKEY_CLASSES_ROOT);
+            RegistryAccess.AddRegistryKeyFromSubKey(@"zalravan\shell\open\command", SubKeys.CurrentClassesRoot);
             // An empty name writes the key's default value, which holds the command line Windows
             // runs.
-            RegistryAccess.AddRegistryValueToSubkey(@"zalravan\shell\open\command", SubKeys.HKEY_CLASSES_ROOT,
+            RegistryAccess.AddRegistryValueToSubkey(@"zalravan\shell\open\command", SubKeys.CurrentClassesRoot,
                 new KeyValuePair<string, string>("", pathToAssembly));
         }
         catch (Exception e)

@@ -42,7 +42,7 @@ namespace ZalraVan.ElevatedAction.Actions
         {
             try
             {
-                RegistryAccess.RemoveRegistryKeyTreeFromSubKey("zalravan", SubKeys.Classes);
+                RegistryAccess.RemoveRegistryKeyTreeFromSubKey("zalravan", SubKeys.CurrentClassesRoot);
             }
             catch (Exception ex)
             {

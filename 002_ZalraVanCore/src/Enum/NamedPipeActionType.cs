@@ -1,0 +1,7 @@
+namespace ZalraVan.Core.Enum;
+
+public enum NamedPipeActionType
+{
+    None,
+    DownloadAction
+}

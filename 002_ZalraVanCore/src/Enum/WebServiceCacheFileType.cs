@@ -1,0 +1,6 @@
+namespace ZalraVan.Core.Enum;
+
+public enum WebServiceCacheFileType
+{
+    JSON
+}

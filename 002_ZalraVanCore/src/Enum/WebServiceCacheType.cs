@@ -1,0 +1,7 @@
+namespace ZalraVan.Core.Enum;
+
+public enum WebServiceCacheType
+{
+    Project,
+    ProjectList
+}

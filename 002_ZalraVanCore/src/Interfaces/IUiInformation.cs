@@ -1,0 +1,6 @@
+namespace ZalraVan.Core.Interfaces;
+
+public interface IUiInformation
+{
+    bool IsDarkMode();
+}

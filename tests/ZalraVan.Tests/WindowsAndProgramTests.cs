@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+using ZalraVan.ElevatedAction.Types;
+using ZalraVan.Windows.Logic;
+using ZalraVan.Windows.Logic.ZalraVan.Windows.Tools;
+
+namespace ZalraVan.Tests;
+
+public class WindowsAndProgramTests
+{
+    private static string WriteVdf(string content)
+    {
+        var steamDir = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(steamDir, Steam.SteamLibraryPath), content);
+        return steamDir;
+    }
+
+    [Fact]
+    public void Steam_ReadsBothLibraryFolderLayouts()
+    {
+        var oldLayout = WriteVdf("\"LibraryFolders\"\n{\n\t\"TimeNextStatsReport\"\t\t\"1\"\n" +
+                                 "\t\"ContentStatsID\"\t\t\"-2\"\n\t\"1\"\t\t\"D:\\\\Games\\\\Steam\"\n}\n");
+        var newLayout = WriteVdf("\"libraryfolders\"\n{\n\t\"0\"\n\t{\n\t\t\"path\"\t\t\"C:\\\\Steam\"\n\t}\n" +
+                                 "\t\"1\"\n\t{\n\t\t\"path\"\t\t\"E:\\\\Library\"\n\t\t\"label\"\t\t\"\"\n\t}\n}\n");
+
+        Assert.Equal(new[] { @"D:\Games\Steam" }, Steam.GetSteamLibrariesByLibraryId(oldLayout));
+        Assert.Empty(Steam.GetSteamLibrariesByPathProperty(oldLayout));
+        Assert.Equal(new[] { @"C:\\Steam", @"E:\\Library" }, Steam.GetSteamLibrariesByPathProperty(newLayout));
+        Assert.Empty(Steam.GetSteamLibrariesByLibraryId(newLayout));
+        Assert.Empty(Steam.GetSteamLibrariesByLibraryId(null));
+    }
+
+    [Fact]
+    public void DxDiag_WritesReportAndThrowsOnFailure()
+    {
+        var report = Path.Combine(Directory.CreateTempSubdirectory().FullName, "dxdiag.txt");
+        DxDiag.CreateDxDiagFile(report);
+        Assert.Contains("Memory:", File.ReadAllText(report));
+
+        var error = Assert.Throws<Exception>(() => DxDiag.CreateDxDiagFile(null));
+        Assert.Contains("exit Code 1", error.Message);
+    }
+
+    private static (object? result, string output) RunMain(Assembly program, params string[] args)
+    {
+        var previous = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            return (program.EntryPoint!.Invoke(null, new object[] { args }), output.ToString());
+        }
+        finally
+        {
+            Console.SetOut(previous);
+        }
+    }
+
+    [Fact]
+    public void ElevatedAction_RejectsUnknownArgument()
+    {
+        var (exitCode, output) = RunMain(typeof(InternalExitCodes).Assembly, "Foo");
+        Assert.Equal((int)InternalExitCodes.ArgumentNotMatching, exitCode);
+        Assert.Contains("Found no appropriate elevated action", output);
+    }
+
+    [Fact]
+    public void Handler_ExitsWithoutArguments()
+    {
+        var (_, output) = RunMain(Assembly.Load("ZalraVan.Handler"));
+        Assert.Contains("Started without parameters - exiting.", output);
+    }
+}
