@@ -14,7 +14,7 @@ namespace ZalraVan.Core.Networking
 {
     public class ModStoreConnector
     {
-        private static string _getModStoreUrl = "https://modstore-api.example/";
+        private static string _getModStoreUrl => Settings.AppSettings.ModStoreUrl;
         /// <summary>
         /// Returns an empty list on HTTP 500 and throws on any other status that is not OK.
         /// </summary>

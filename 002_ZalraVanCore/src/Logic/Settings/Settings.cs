@@ -26,6 +26,11 @@ public class Settings
     public string BetaChannel { get; set; }
     public string UserAgent { get; set; } = "ZalraVan";
 
+    /// <summary>
+    /// Base address of the mod store web API.
+    /// </summary>
+    public string ModStoreUrl { get; set; } = "https://modstore-api.example/";
+
     public string ProjectItemCache => Path.Combine(PathUtil.GetEmxAppDataPath(), "Cache", "ProjectItems.json");
     public string ProjectsCache => Path.Combine(PathUtil.GetEmxAppDataPath(), "Cache", "Projects.json");
 
