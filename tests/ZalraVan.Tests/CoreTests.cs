@@ -76,12 +76,12 @@ public class CoreTests
     public void Settings_SavedAndReadBack()
     {
         Settings.AppSettings.Emergency4ManualPath = "/games/em4";
-        Settings.AppSettings.AllowZalraVanLinks = true;
+        Settings.AppSettings.SkipLauncher = true;
         Settings.AppSettings.Save();
 
         var stored = JsonConvert.DeserializeObject<Settings>(
             File.ReadAllText(Path.Combine(PathUtil.GetEmxAppDataPath(), "settings.json")));
         Assert.Equal("/games/em4", stored.Emergency4ManualPath);
-        Assert.True(stored.AllowZalraVanLinks);
+        Assert.True(stored.SkipLauncher);
     }
 }

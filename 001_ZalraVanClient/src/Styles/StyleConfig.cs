@@ -69,7 +69,7 @@ namespace ZalraVan.Client.Styles
         {
             var setting = Settings.AppSettings.AppStyle;
 
-            return Resources.ThemeNameDark;
+            return setting;
         }
         public static void LoadSelectedStyle()
         {

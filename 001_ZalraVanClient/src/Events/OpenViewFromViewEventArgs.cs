@@ -1,0 +1,7 @@
+using System;
+
+namespace ZalraVan.Client.Events;
+
+public class OpenViewFromViewEventArgs : EventArgs
+{
+}
