@@ -16,20 +16,29 @@ using ZalraVan.Client.Views;
 using ZalraVan.Core.Logic.Settings;
 using ZalraVan.Core.Util;
 
-[assembly: AvaloniaTestApplication(typeof(ZalraVan.Tests.ClientTests))]
+[assembly: AvaloniaTestApplication(typeof(ZalraVan.Tests.HeadlessTest))]
 
 namespace ZalraVan.Tests;
 
-public class ClientTests : IDisposable
+/// <summary>
+/// Base of the classes with Avalonia tests. The headless session makes a new App for each test,
+/// while StyleConfig keeps its styles: after a test, the old App lets go of them and of its window,
+/// as the one App of a real run never has to.
+/// </summary>
+public abstract class HeadlessTest : IDisposable
 {
     public static AppBuilder BuildAvaloniaApp() =>
         AppBuilder.Configure<App>().UseReactiveUI().UseHeadless(new AvaloniaHeadlessPlatformOptions());
 
-    /// <summary>
-    /// The headless session makes a new App for each test, while StyleConfig keeps its styles: the
-    /// old App lets go of them, as the one App of a real run never has to.
-    /// </summary>
-    public void Dispose() => Application.Current?.Styles.Clear();
+    public void Dispose()
+    {
+        Application.Current?.Styles.Clear();
+        App.GetMainWindow = null;
+    }
+}
+
+public class ClientTests : HeadlessTest
+{
 
     [AvaloniaFact]
     public void SaveCommand_WritesScreenValuesToSettingsFile()
