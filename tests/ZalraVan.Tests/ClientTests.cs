@@ -11,6 +11,7 @@ using Xunit;
 using ZalraVan.Client;
 using ZalraVan.Client.Assets;
 using ZalraVan.Client.Events;
+using ZalraVan.Client.Utility.Avalonia;
 using ZalraVan.Client.ViewModels;
 using ZalraVan.Client.Views;
 using ZalraVan.Core.Logic.Settings;
@@ -71,8 +72,18 @@ public class ClientTests : HeadlessTest
         Assert.Equal(Resources.ThemeNameDark, Settings.AppSettings.AppStyle);
         Assert.Same(slot0, Application.Current.Styles[0]);
 
-        settings.SelectedTheme = Resources.ThemeNameLight;
+        // Off Windows, Automatic is the light theme.
+        settings.SelectedTheme = Resources.ThemeNameAutomatic;
         Assert.EndsWith("CustomStyleLight.xaml", ((StyleInclude)Application.Current.Styles[0]).Source!.ToString());
+    }
+
+    [Fact]
+    public void OpenPathDialog_FallsBackToHomeFolderAndAppTitle()
+    {
+        var dialog = OpenPathUtil.OpenPathDialog(string.Empty);
+        Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), dialog.Directory);
+        Assert.Equal(Resources.ApplicationTitle, dialog.Title);
+        Assert.Equal("/tmp", OpenPathUtil.OpenPathDialog("/tmp/", "Pick").Directory.TrimEnd('/'));
     }
 
     [Fact]

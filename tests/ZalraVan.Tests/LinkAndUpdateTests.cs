@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Avalonia.Headless.XUnit;
-using Avalonia.Threading;
 using Xunit;
 using ZalraVan.Client.Logic;
 using ZalraVan.Client.Utility.Views;
@@ -14,7 +12,7 @@ using ZalraVan.Core.Logic;
 namespace ZalraVan.Tests;
 
 [Collection("ModStore")]
-public class LinkAndUpdateTests : HeadlessTest
+public class LinkAndUpdateTests
 {
     private const string Link = "zalravan://downloadAction/?parm=";
 
@@ -30,7 +28,7 @@ public class LinkAndUpdateTests : HeadlessTest
     private static void Receive(params string[] parts) =>
         DownloadLinkHandler.MessageReceived(null, new CommunicationServerMessageReceivedEvent(new List<string>(parts)));
 
-    [AvaloniaFact]
+    [Fact]
     public void DownloadLink_DownloadsNewestReleaseOfStoredProjectOnly()
     {
         if (Directory.Exists(DownloadLinkHandler.DownloadPath)) Directory.Delete(DownloadLinkHandler.DownloadPath, true);
@@ -45,7 +43,6 @@ public class LinkAndUpdateTests : HeadlessTest
         while (!(File.Exists(target) && File.ReadAllBytes(target).SequenceEqual(File.ReadAllBytes(expected)))
                && DateTime.Now < deadline)
         {
-            Dispatcher.UIThread.RunJobs();
             Thread.Sleep(50);
         }
 

@@ -97,14 +97,14 @@ public class ModStoreTests
         ModStoreLoader.ModStoreContent.Load();
         var release = ModStoreLoader.ModStoreContent.GetProjectById(BerlinId).Releases.First();
         var target = Path.Combine(Directory.CreateTempSubdirectory().FullName, "release.txt");
-        var progressed = false;
+        var progressed = new TaskCompletionSource();
         var completed = new TaskCompletionSource<AsyncCompletedEventArgs>();
 
         ModStoreConnector.DownloadReleaseForProjectAsync(release.Artifact, target,
-            (_, _) => progressed = true, (_, e) => completed.SetResult(e));
+            (_, _) => progressed.TrySetResult(), (_, e) => completed.SetResult(e));
 
         Assert.Null((await completed.Task.WaitAsync(TimeSpan.FromSeconds(30))).Error);
-        Assert.True(progressed);
+        await progressed.Task.WaitAsync(TimeSpan.FromSeconds(30));
         Assert.Equal(File.ReadAllBytes(StoredFile("berlinFireDepartment2024-1.0.0.txt")), File.ReadAllBytes(target));
     }
 }

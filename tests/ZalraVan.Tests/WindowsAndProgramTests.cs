@@ -1,8 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.Intrinsics.X86;
+using System.Text;
 using Xunit;
+using ZalraVan.Core.OperatingSystems;
 using ZalraVan.ElevatedAction.Types;
+using ZalraVan.Windows.Enum;
 using ZalraVan.Windows.Logic;
 using ZalraVan.Windows.Logic.ZalraVan.Windows.Tools;
 
@@ -30,6 +35,32 @@ public class WindowsAndProgramTests
         Assert.Equal(new[] { @"C:\\Steam", @"E:\\Library" }, Steam.GetSteamLibrariesByPathProperty(newLayout));
         Assert.Empty(Steam.GetSteamLibrariesByLibraryId(newLayout));
         Assert.Empty(Steam.GetSteamLibrariesByLibraryId(null));
+    }
+
+    [Fact]
+    public void WindowsOnlyParts_KeepToTheirNonWindowsBranches()
+    {
+        Assert.False(OperatingSystem.IsWindows());
+        Assert.Null(RegistryAccess.GetRegistryValueFromSubKey("zalravan", SubKeys.CurrentClassesRoot, "URL Protocol"));
+        RegistryAccess.AddRegistryKeyFromSubKey("zalravan", SubKeys.CurrentClassesRoot);
+        RegistryAccess.RemoveRegistryKeyTreeFromSubKey("zalravan", SubKeys.CurrentClassesRoot);
+        Assert.False(new UiInformation().IsDarkMode());
+        Assert.Null(Steam.GetSteamPath());
+        Assert.Equal(string.Empty, Steam.GetSteamGamePath(1231400));
+    }
+
+    [Fact]
+    public void HardwareInformation_ReadsCpuVendorOnX86Only()
+    {
+        if (!X86Base.IsSupported)
+        {
+            Assert.Throws<PlatformNotSupportedException>(() => HardwareInformation.GetCpuId());
+            return;
+        }
+
+        var (_, ebx, ecx, edx) = HardwareInformation.GetCpuId();
+        var vendor = Encoding.ASCII.GetString(new[] { ebx, edx, ecx }.SelectMany(BitConverter.GetBytes).ToArray());
+        Assert.Matches("^[ -~]{12}$", vendor);
     }
 
     [Fact]
