@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Avalonia.Threading;
@@ -45,7 +46,7 @@ public static class DownloadLinkHandler
         }
 
         Directory.CreateDirectory(DownloadPath);
-        var target = Path.Combine(DownloadPath, Path.GetFileName(new System.Uri(release.Artifact.Href).LocalPath));
+        var target = Path.Combine(DownloadPath, Path.GetFileName(new Uri(release.Artifact.Href).LocalPath));
         Log.Info($"Downloading {release.Artifact.Href} to {target}");
 
         ModStoreConnector.DownloadReleaseForProjectAsync(release.Artifact, target, (_, _) => { }, (_, completed) =>

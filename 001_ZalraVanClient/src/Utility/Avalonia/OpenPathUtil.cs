@@ -9,8 +9,8 @@ namespace ZalraVan.Client.Utility.Avalonia;
 public class OpenPathUtil
 {
     /// <summary>
-    /// An empty start folder falls back to Program Files (the home folder off Windows) and an empty title to the app title; the
-    /// start folder is made absolute.
+    /// An empty start folder falls back to Program Files (the home folder off Windows) and an empty
+    /// title to the app title; the start folder is made absolute.
     /// </summary>
     public static OpenFolderDialog OpenPathDialog(string startDir, string dialogTitel = null)
     {
