@@ -6,7 +6,6 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Markup.Xaml.Styling;
 using Avalonia.ReactiveUI;
 using Avalonia.Threading;
-using Newtonsoft.Json;
 using Xunit;
 using ZalraVan.Client;
 using ZalraVan.Client.Assets;
@@ -15,7 +14,6 @@ using ZalraVan.Client.Utility.Avalonia;
 using ZalraVan.Client.ViewModels;
 using ZalraVan.Client.Views;
 using ZalraVan.Core.Logic.Settings;
-using ZalraVan.Core.Util;
 
 [assembly: AvaloniaTestApplication(typeof(ZalraVan.Tests.HeadlessTest))]
 
@@ -54,8 +52,7 @@ public class ClientTests : HeadlessTest
         };
         settings.SaveSettingsCommand.Execute().Subscribe();
 
-        var stored = JsonConvert.DeserializeObject<Settings>(
-            File.ReadAllText(Path.Combine(PathUtil.GetEmxAppDataPath(), "settings.json")));
+        var stored = TestEnvironment.ReadStoredSettings();
         Assert.Equal(("/games/em4", "/games/em5"), (stored.Emergency4ManualPath, stored.Emergency5ManualPath));
         Assert.True(stored.SkipLauncher && stored.UseLegacyDecompression && stored.InstallToEmergency5DataDirectory);
     }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Xunit;
 using ZalraVan.Core.Enum;
 using ZalraVan.Core.Logic;
@@ -79,8 +78,7 @@ public class CoreTests
         Settings.AppSettings.SkipLauncher = true;
         Settings.AppSettings.Save();
 
-        var stored = JsonConvert.DeserializeObject<Settings>(
-            File.ReadAllText(Path.Combine(PathUtil.GetEmxAppDataPath(), "settings.json")));
+        var stored = TestEnvironment.ReadStoredSettings();
         Assert.Equal("/games/em4", stored.Emergency4ManualPath);
         Assert.True(stored.SkipLauncher);
     }

@@ -22,9 +22,6 @@ public class LinkAndUpdateTests
         ModStoreLoader.ModStoreContent.Load();
     }
 
-    private static string StoredFile(string name) =>
-        Path.Combine(TestEnvironment.RepoRoot, "stubs", "ModStore", "data", "files", name);
-
     private static void Receive(params string[] parts) =>
         DownloadLinkHandler.MessageReceived(null, new CommunicationServerMessageReceivedEvent(new List<string>(parts)));
 
@@ -37,7 +34,7 @@ public class LinkAndUpdateTests
         Receive(Link + "unknownProjectIdentifier00");
         Receive(Link, "berlinFireDepartment2024");
 
-        var expected = StoredFile("berlinFireDepartment2024-2.0.0.txt");
+        var expected = ModStoreFixture.StoredFile("berlinFireDepartment2024-2.0.0.txt");
         var target = Path.Combine(DownloadLinkHandler.DownloadPath, Path.GetFileName(expected));
         var deadline = DateTime.Now.AddSeconds(30);
         while (!(File.Exists(target) && File.ReadAllBytes(target).SequenceEqual(File.ReadAllBytes(expected)))
@@ -57,8 +54,8 @@ public class LinkAndUpdateTests
         File.WriteAllText(unknownFile, "not in the store");
 
         Assert.False(Tools.IsModOutdated(new GameModification(unknownFile), "1.0.0"));
-        Assert.False(Tools.IsModOutdated(new GameModification(StoredFile("berlinFireDepartment2024-2.0.0.txt")), "2.0.0"));
-        Assert.True(Tools.IsModOutdated(new GameModification(StoredFile("berlinFireDepartment2024-1.0.0.txt")), "1.0.0"));
-        Assert.True(Tools.IsModOutdated(new GameModification(StoredFile("berlinFireDepartment2024-1.1.0.txt")), "one.one"));
+        Assert.False(Tools.IsModOutdated(new GameModification(ModStoreFixture.StoredFile("berlinFireDepartment2024-2.0.0.txt")), "2.0.0"));
+        Assert.True(Tools.IsModOutdated(new GameModification(ModStoreFixture.StoredFile("berlinFireDepartment2024-1.0.0.txt")), "1.0.0"));
+        Assert.True(Tools.IsModOutdated(new GameModification(ModStoreFixture.StoredFile("berlinFireDepartment2024-1.1.0.txt")), "one.one"));
     }
 }

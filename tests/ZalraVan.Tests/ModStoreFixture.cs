@@ -37,6 +37,12 @@ public class ModStoreFixture : IAsyncLifetime
     public async Task DisposeAsync() => await _app.DisposeAsync();
 
     /// <summary>
+    /// A release file of the stand-in's shipped data.
+    /// </summary>
+    public static string StoredFile(string name) =>
+        Path.Combine(TestEnvironment.RepoRoot, "stubs", "ModStore", "data", "files", name);
+
+    /// <summary>
     /// Removes both cache files, so the next Load fetches from the stand-in.
     /// </summary>
     public static void DeleteCaches()

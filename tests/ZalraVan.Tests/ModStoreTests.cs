@@ -26,9 +26,6 @@ public class ModStoreTests
         ModStoreFixture.DeleteCaches();
     }
 
-    private static string StoredFile(string name) =>
-        Path.Combine(TestEnvironment.RepoRoot, "stubs", "ModStore", "data", "files", name);
-
     [Fact]
     public void Load_FillsCachesAndLookupsFindProjectsByIdAndHash()
     {
@@ -38,14 +35,14 @@ public class ModStoreTests
         Assert.True(File.Exists(Settings.AppSettings.ProjectsCache));
         var berlin = ModStoreLoader.ModStoreContent.GetProjectOverview().Single(x => x.Id == BerlinId);
         Assert.Equal("2.0.0", berlin.LatestVersion);
-        Assert.Equal(ContentIdentification.GetSha512(StoredFile("berlinFireDepartment2024-2.0.0.txt")), berlin.LatestHash);
+        Assert.Equal(ContentIdentification.GetSha512(ModStoreFixture.StoredFile("berlinFireDepartment2024-2.0.0.txt")), berlin.LatestHash);
         Assert.Equal(2, ModStoreLoader.ModStoreContent.GetProjectsList().Count);
         Assert.Equal(3, ModStoreLoader.ModStoreContent.GetProjectById(BerlinId).Releases.Count);
         Assert.Same(ModStoreLoader.ModStoreContent.GetProjectById(BerlinId),
                     NamedPipeMessageValidation.ValidateVellaZoProjectId(BerlinId));
         Assert.Null(NamedPipeMessageValidation.ValidateVellaZoProjectId("unknownProjectId000000"));
 
-        var hash = ContentIdentification.GetSha512(StoredFile("berlinFireDepartment2024-1.1.0.txt"));
+        var hash = ContentIdentification.GetSha512(ModStoreFixture.StoredFile("berlinFireDepartment2024-1.1.0.txt"));
         Assert.True(ModStoreLoader.ModStoreContent.GetReleaseAndProjectByProjectFileHash(hash.ToUpperInvariant(), out var found));
         Assert.Equal((BerlinId, "1.1.0"), (found.project.Id, found.release.Version));
 
@@ -105,6 +102,6 @@ public class ModStoreTests
 
         Assert.Null((await completed.Task.WaitAsync(TimeSpan.FromSeconds(30))).Error);
         await progressed.Task.WaitAsync(TimeSpan.FromSeconds(30));
-        Assert.Equal(File.ReadAllBytes(StoredFile("berlinFireDepartment2024-1.0.0.txt")), File.ReadAllBytes(target));
+        Assert.Equal(File.ReadAllBytes(ModStoreFixture.StoredFile("berlinFireDepartment2024-1.0.0.txt")), File.ReadAllBytes(target));
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Newtonsoft.Json;
 using Xunit;
+using ZalraVan.Core.Logic.Settings;
+using ZalraVan.Core.Util;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -21,6 +24,12 @@ internal static class TestEnvironment
         Environment.SetEnvironmentVariable("PATH",
             Path.Combine(RepoRoot, "stubs") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
     }
+
+    /// <summary>
+    /// The settings as the file in the app data folder holds them.
+    /// </summary>
+    public static Settings ReadStoredSettings() =>
+        JsonConvert.DeserializeObject<Settings>(File.ReadAllText(Path.Combine(PathUtil.GetEmxAppDataPath(), "settings.json")));
 
     private static string FindRepoRoot()
     {
