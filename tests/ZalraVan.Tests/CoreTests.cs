@@ -63,6 +63,9 @@ public class CoreTests
     public void CommunicationServer_RefusesNonWindows()
     {
         Assert.Throws<NotSupportedException>(() => new CommunicationServer(NamedPipeSettings.MAIN_PIPE_NAME));
+        // The refused server's finalizer must not end the process.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
     }
 
     [Fact]

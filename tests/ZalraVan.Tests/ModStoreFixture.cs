@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 using ZalraVan.Core.Logic.Settings;
@@ -21,13 +22,21 @@ public class ModStoreFixture : IAsyncLifetime
 
     public ConcurrentQueue<string> RequestedPaths { get; } = new();
 
+    /// <summary>
+    /// When set, the project list is answered with an empty one.
+    /// </summary>
+    public bool EmptyProjectList { get; set; }
+
     public async Task InitializeAsync()
     {
         _app = ModStoreStandIn.Build(new[] { "--urls", "http://127.0.0.1:0" });
         _app.Use(async (context, next) =>
         {
             RequestedPaths.Enqueue(context.Request.Path);
-            await next();
+            if (EmptyProjectList && context.Request.Path.Value!.EndsWith("/projects"))
+                await context.Response.WriteAsync("[]");
+            else
+                await next();
         });
         await _app.StartAsync();
         Settings.AppSettings.ModStoreUrl = _app.Services.GetRequiredService<IServer>()

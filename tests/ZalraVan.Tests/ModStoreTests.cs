@@ -71,6 +71,24 @@ public class ModStoreTests
     }
 
     [Fact]
+    public void Load_KeepsEmptyProjectListFetchedOnce()
+    {
+        _store.EmptyProjectList = true;
+        try
+        {
+            _store.RequestedPaths.Clear();
+            ModStoreLoader.ModStoreContent.Load();
+            Assert.Empty(ModStoreLoader.ModStoreContent.GetProjectOverview());
+            Assert.Empty(ModStoreLoader.ModStoreContent.GetProjectsList());
+            Assert.Equal(new[] { "/api/projects" }, _store.RequestedPaths);
+        }
+        finally
+        {
+            _store.EmptyProjectList = false;
+        }
+    }
+
+    [Fact]
     public void BetaChannel_UsesStagingApi()
     {
         Settings.AppSettings.BetaChannel = "beta";

@@ -20,13 +20,13 @@ namespace ZalraVan.Core.Networking
         /// </summary>
         internal static ObservableCollection<ProjectListItem> LoadProjects()
         {
-            var client = RestConnectionProvider.GetRestClient(_getModStoreUrl);
+            using var client = RestConnectionProvider.GetRestClient(_getModStoreUrl);
             var request = new RestRequest("/"+ApiVersion+"/projects");
             request.Method = Method.Get;
 
             var response = client.Execute(request);
-            // Treating 500 as "no projects" makes the list cache invalid, so ReadCache keeps
-            // refetching until the server answers.
+            // Treating 500 as "no projects" makes the list cache invalid, so the next read fetches
+            // again.
             if (response.StatusCode != HttpStatusCode.OK && response.StatusCode != HttpStatusCode.InternalServerError)
             {
                 throw new Exception($"Http status code {response.StatusCode}");
@@ -44,7 +44,7 @@ namespace ZalraVan.Core.Networking
 
         internal static Project LoadProjectById(string projectId)
         {
-            var client  = RestConnectionProvider.GetRestClient(_getModStoreUrl);
+            using var client  = RestConnectionProvider.GetRestClient(_getModStoreUrl);
             var request = new RestRequest("/"+ApiVersion+"/projects/{project}");
             request.Method = Method.Get;
             // The id fills the {project} segment in the path.

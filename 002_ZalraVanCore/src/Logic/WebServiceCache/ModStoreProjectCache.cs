@@ -60,8 +60,9 @@ namespace ZalraVan.Core.Logic.WebServiceCache
             }
 
             WriteCacheContent(emxDt);
-            // Rereads the file just written, so Content reflects what was actually stored.
-            Content = ReadCache();
+            // Rereads the file just written, so Content reflects what was actually stored; not
+            // through ReadCache, which would fetch again while the list is empty.
+            Content = JsonConvert.DeserializeObject<CacheContent<Project>>(File.ReadAllText(CacheFilePath));
         }
     }
 }

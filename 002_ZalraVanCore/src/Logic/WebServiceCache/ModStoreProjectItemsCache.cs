@@ -49,9 +49,9 @@ namespace ZalraVan.Core.Logic.WebServiceCache
         {
             var content = ModStoreConnector.LoadProjects();
             WriteCacheContent(content);
-            // The rereading of the file goes through the validity check, which loops back here
-            // while the fetched list stays empty.
-            Content = ReadCache();
+            // Rereads the file just written, not through ReadCache, which would fetch again while
+            // the fetched list stays empty.
+            Content = JsonConvert.DeserializeObject<CacheContent<ProjectListItem>>(File.ReadAllText(CacheFilePath));
         }
     }
 }

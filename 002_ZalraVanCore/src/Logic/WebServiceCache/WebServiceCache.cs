@@ -59,24 +59,22 @@ public abstract class WebServiceCache<T> : BaseObject
     }
 
     /// <summary>
-    /// Loops until the file holds a valid cache; each failed check triggers UpdateCache. If the
-    /// server keeps returning no items this never returns, and fetch errors propagate out of it.
+    /// Returns the file's cache while it is valid; otherwise UpdateCache fetches and stores fresh
+    /// data, which is returned as it is, even when empty. Fetch errors propagate out of it.
     /// </summary>
     protected CacheContent<T> ReadCache()
     {
-        while (true)
+        if (File.Exists(CacheFilePath))
         {
-            if (File.Exists(CacheFilePath))
+            CacheContent<T> c = JsonConvert.DeserializeObject<CacheContent<T>>(File.ReadAllText(CacheFilePath));
+            if (IsCacheValid(ref c))
             {
-                CacheContent<T> c = JsonConvert.DeserializeObject<CacheContent<T>>(File.ReadAllText(CacheFilePath));
-                if (IsCacheValid(ref c))
-                {
-                    return c;
-                }
+                return c;
             }
-
-            UpdateCache();
         }
+
+        UpdateCache();
+        return Content;
     }
 
     protected abstract void WriteCacheContent(ObservableCollection<T> data);
