@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Intrinsics.X86;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 using ZalraVan.Core.OperatingSystems;
 using ZalraVan.ElevatedAction.Types;
@@ -38,7 +39,7 @@ public class WindowsAndProgramTests
     }
 
     [Fact]
-    public void WindowsOnlyParts_KeepToTheirNonWindowsBranches()
+    public async Task WindowsOnlyParts_KeepToTheirNonWindowsBranches()
     {
         Assert.False(OperatingSystem.IsWindows());
         Assert.Null(RegistryAccess.GetRegistryValueFromSubKey("zalravan", SubKeys.CurrentClassesRoot, "URL Protocol"));
@@ -47,6 +48,9 @@ public class WindowsAndProgramTests
         Assert.False(new UiInformation().IsDarkMode());
         Assert.Null(Steam.GetSteamPath());
         Assert.Equal(string.Empty, Steam.GetSteamGamePath(1231400));
+        // No ZalraVan.ElevatedAction.exe here: the returned task carries the failure to the caller.
+        await Assert.ThrowsAsync<FileNotFoundException>(() => CustomProtocolHandler.AddCustomProtocolHandler(AppContext.BaseDirectory));
+        await Assert.ThrowsAsync<FileNotFoundException>(() => CustomProtocolHandler.RemoveCustomProtocolHandler(AppContext.BaseDirectory));
     }
 
     [Fact]

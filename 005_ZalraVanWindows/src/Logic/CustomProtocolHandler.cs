@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using ZalraVan.Core.OperatingSystems;
 using ZalraVan.Windows.Enum;
 using ZalraVan.Windows.Exceptions;
@@ -14,10 +15,9 @@ namespace ZalraVan.Windows.Logic;
 public class CustomProtocolHandler
 {
     /// <summary>
-    /// Async void: callers cannot await this, and exceptions after the first await do not reach the
-    /// caller.
+    /// A failed check or start faults the returned task, for the caller to observe.
     /// </summary>
-    public static async void RemoveCustomProtocolHandler(string currentAppPath)
+    public static async Task RemoveCustomProtocolHandler(string currentAppPath)
     {
         // An empty default value under the open command is taken to mean the protocol is not
         // registered, so there is nothing to remove.
@@ -46,12 +46,12 @@ public class CustomProtocolHandler
         await appProcess?.WaitForExitAsync();
     }
 
-    public static async void AddCustomProtocolHandler(string currentAppPath)
+    public static async Task AddCustomProtocolHandler(string currentAppPath)
     {
-        // A non-empty "URL Protocol" value means the protocol is already registered; this check
-        // throws the same exception type as the remove path.
-        if (RegistryAccess.GetRegistryValueFromSubKey(@"zalravan", SubKeys.CurrentClassesRoot,
-                "URL Protocol") != string.Empty)
+        // A non-empty "URL Protocol" value means the protocol is already registered; a missing one
+        // (null) does not. This check throws the same exception type as the remove path.
+        if (!string.IsNullOrEmpty(RegistryAccess.GetRegistryValueFromSubKey(@"zalravan", SubKeys.CurrentClassesRoot,
+                "URL Protocol")))
             throw new RegistryKeyNotPresentException();
 
         if (!File.Exists(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe")))

@@ -14,7 +14,7 @@ public class DxDiag
         var startInfo = new ProcessStartInfo("dxdiag");
         startInfo.ArgumentList.Add("/t");
         startInfo.ArgumentList.Add(path ?? string.Empty);
-        Process? process = Process.Start(startInfo);
+        using Process? process = Process.Start(startInfo);
         process.WaitForExit();
         // Any non-zero exit code is reported as a failure, with the code included in the message.
         if (process.ExitCode != 0) throw new Exception($"DxDiag Error, exit Code {process.ExitCode}");

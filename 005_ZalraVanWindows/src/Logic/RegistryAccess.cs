@@ -31,8 +31,7 @@ public class RegistryAccess
         if (type == SubKeys.CurrentClassesRoot)
         {
             Log.Debug("Using CurrentClassRoot");
-            // The opened key is not disposed in any of these read branches.
-            var registryKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(key);
+            using var registryKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(key);
             if (registryKey == null) return string.Empty;
             // Non-string values come back through ToString, so a DWORD 1 reads as "1".
             var registryKeyValue = registryKey.GetValue(requestedValue)?.ToString();
@@ -43,7 +42,7 @@ public class RegistryAccess
         if (type == SubKeys.CurrentConfig)
         {
             Log.Debug("Using CurrentConfig");
-            var registryKey = Microsoft.Win32.Registry.CurrentConfig.OpenSubKey(key);
+            using var registryKey = Microsoft.Win32.Registry.CurrentConfig.OpenSubKey(key);
             if (registryKey == null) return string.Empty;
             var registryKeyValue = registryKey.GetValue(requestedValue)?.ToString();
             Log.Debug($"Value ='{registryKeyValue}'");
@@ -53,7 +52,7 @@ public class RegistryAccess
         if (type == SubKeys.CurrentUser)
         {
             Log.Debug("Using CurrentUser");
-            var registryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(key);
+            using var registryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(key);
             if (registryKey == null) return string.Empty;
             var registryKeyValue = registryKey.GetValue(requestedValue)?.ToString();
             Log.Debug($"Value ='{registryKeyValue}'");
@@ -63,7 +62,7 @@ public class RegistryAccess
         if (type == SubKeys.LocalMachine)
         {
             Log.Debug("Using LocalMachine");
-            var registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key);
+            using var registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key);
             if (registryKey == null) return string.Empty;
             var registryKeyValue = registryKey.GetValue(requestedValue)?.ToString();
             Log.Debug($"Value ='{registryKeyValue}'");
@@ -73,7 +72,7 @@ public class RegistryAccess
         if (type == SubKeys.Users)
         {
             Log.Debug("Using Users");
-            var registryKey = Microsoft.Win32.Registry.Users.OpenSubKey(key);
+            using var registryKey = Microsoft.Win32.Registry.Users.OpenSubKey(key);
             if (registryKey == null) return string.Empty;
             var registryKeyValue = registryKey.GetValue(requestedValue)?.ToString();
             Log.Debug($"Value ='{registryKeyValue}'");
@@ -150,21 +149,21 @@ public class RegistryAccess
         switch (type)
         {
             case SubKeys.LocalMachine:
-                // The result of each open is discarded, so this step only shows whether opening
+                // Each opened key is closed at once, so this step only shows whether opening
                 // throws and does not guard the delete.
-                Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key);
+                Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key)?.Dispose();
                 break;
             case SubKeys.CurrentUser:
-                Microsoft.Win32.Registry.CurrentUser.OpenSubKey(key);
+                Microsoft.Win32.Registry.CurrentUser.OpenSubKey(key)?.Dispose();
                 break;
             case SubKeys.CurrentConfig:
-                Microsoft.Win32.Registry.CurrentConfig.OpenSubKey(key);
+                Microsoft.Win32.Registry.CurrentConfig.OpenSubKey(key)?.Dispose();
                 break;
             case SubKeys.CurrentClassesRoot:
-                Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(key);
+                Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(key)?.Dispose();
                 break;
             case SubKeys.Users:
-                Microsoft.Win32.Registry.Users.OpenSubKey(key);
+                Microsoft.Win32.Registry.Users.OpenSubKey(key)?.Dispose();
                 break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(type), type, null);
@@ -212,12 +211,7 @@ public class RegistryAccess
             using var registryKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(key,
                 Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.SetValue);
             if (registryKey == null) return;
-            var value = data.Value;
-            // Only the ClassesRoot branch doubles backslashes, so a stored value C:\a becomes
-            // C:\\a there and stays C:\a in every other hive.
-            if (data.Value.Contains("\\"))
-                value = data.Value.Replace("\\", "\\\\");
-            registryKey.SetValue(data.Key, value);
+            registryKey.SetValue(data.Key, data.Value);
             // Redundant with the using declaration; disposing twice is harmless.
             registryKey.Dispose();
         }

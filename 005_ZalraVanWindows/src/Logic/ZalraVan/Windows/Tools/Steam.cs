@@ -31,8 +31,8 @@ public class Steam
         List<string> libraryPath = GetSteamLibrariesByLibraryId(GetSteamPath());
         libraryPath.AddRange(GetSteamLibrariesByPathProperty(GetSteamPath()));
 
-        // With no library listed in libraryfolders.vdf, the Steam folder itself is never searched.
-        if (libraryPath.Count == 0) return string.Empty;
+        // Without a Steam folder there is nothing to search.
+        if (string.IsNullOrEmpty(GetSteamPath())) return string.Empty;
 
         //add default Steam library path
         libraryPath.Add(GetSteamPath());
@@ -50,9 +50,8 @@ public class Steam
 
             foreach (var file in libraryFilesToScan)
             {
-                // Matches the id anywhere in the file name, so id 10 also matches
-                // appmanifest_100.acf.
-                if (!file.Contains(steamgameid.ToString())) continue;
+                // Only the game's own manifest, appmanifest_<id>.acf, is read.
+                if (Path.GetFileName(file) != $"appmanifest_{steamgameid}.acf") continue;
                 var acfContent = File.ReadAllLines(file);
                 foreach (var line in acfContent)
                 {
@@ -71,7 +70,7 @@ public class Steam
 
     /// <summary>
     /// Reads the older vdf layout, where each library is a line like
-    /// "1"&lt;tab&gt;&lt;tab&gt;"D:\\Games", with a single-digit number.
+    /// "1"&lt;tab&gt;&lt;tab&gt;"D:\\Games", with a number of one or more digits.
     /// </summary>
     internal static List<string> GetSteamLibrariesByLibraryId(string? steamdir)
     {
@@ -81,7 +80,7 @@ public class Steam
         string[] steamLibraryVdf = File.ReadAllLines(Path.Combine(steamdir, SteamLibraryPath));
 
         if (steamLibraryVdf.Length == 0) return returnValue;
-        Regex regex = new Regex("\t\"[0-9]\"\t\t");
+        Regex regex = new Regex("\t\"[0-9]+\"\t\t");
         foreach (string line in steamLibraryVdf)
         {
             if (line.Contains("TimeNextStatsReport")) continue;
