@@ -43,13 +43,19 @@ internal class Program
                     "ZalraVan.Client.exe");
             Process.Start(new ProcessStartInfo(appLocation) { UseShellExecute = true });
 
-            // Polls every 1.5 seconds with no limit, so if the client never appears under that
-            // process name this loop never ends.
+            // Polls every 1.5 seconds, at most 20 times (30 seconds), for the client to appear.
+            var attempts = 0;
             do
             {
                 Thread.Sleep(1500);
                 backgroundProcess = Process.GetProcesses().SingleOrDefault(x => x.ProcessName == "ZalraVan.Client");
-            } while (backgroundProcess == null);
+            } while (backgroundProcess == null && ++attempts < 20);
+
+            if (backgroundProcess == null)
+            {
+                Console.WriteLine("Failed to start Emergency Explorer. Please contact support or try again.");
+                return;
+            }
         }
 
         Console.WriteLine("Connecting to Emergency Explorer application.");
