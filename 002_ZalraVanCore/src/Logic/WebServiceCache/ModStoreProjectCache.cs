@@ -60,9 +60,6 @@ namespace ZalraVan.Core.Logic.WebServiceCache
             }
 
             WriteCacheContent(emxDt);
-            // Rereads the file just written, so Content reflects what was actually stored; not
-            // through ReadCache, which would fetch again while the list is empty.
-            Content = JsonConvert.DeserializeObject<CacheContent<Project>>(File.ReadAllText(CacheFilePath));
         }
     }
 }

@@ -49,9 +49,6 @@ namespace ZalraVan.Core.Logic.WebServiceCache
         {
             var content = ModStoreConnector.LoadProjects();
             WriteCacheContent(content);
-            // Rereads the file just written, not through ReadCache, which would fetch again while
-            // the fetched list stays empty.
-            Content = JsonConvert.DeserializeObject<CacheContent<ProjectListItem>>(File.ReadAllText(CacheFilePath));
         }
     }
 }
