@@ -47,15 +47,15 @@ namespace ZalraVan.ElevatedAction.Actions
             catch (Exception ex)
             {
                 CurrentException = ex;
-                // -3 marks a failed removal; success sets 0, and the caught exception stays in
-                // CurrentException for the caller.
-                ExitCode = -3;
+                // FatalError marks a failed removal; success sets LegitimateExit, and the caught
+                // exception stays in CurrentException for the caller.
+                ExitCode = (int)InternalExitCodes.FatalError;
                 Console.WriteLine("Elevated action {0} failed. Error message is: {1}", "RemoveCustomProtocolHandlerAction", ex.Message);
                 return false;
             }
 
             // ExitCode is set only here or in the catch, so it stays 0 until Execute runs.
-            ExitCode = 0;
+            ExitCode = (int)InternalExitCodes.LegitimateExit;
             return true;
         }
     }
