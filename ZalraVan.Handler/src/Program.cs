@@ -59,7 +59,7 @@ internal class Program
         }
 
         Console.WriteLine("Connecting to Emergency Explorer application.");
-        var communicationClient = new CommunicationClient("ZalraVanClientComs");
+        var communicationClient = new CommunicationClient(NamedPipeSettings.MAIN_PIPE_NAME);
         communicationClient.Connect();
 
         if (!communicationClient.IsConnected())

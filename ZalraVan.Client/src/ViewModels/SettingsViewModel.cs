@@ -10,6 +10,7 @@ using ZalraVan.Client.Events;
 using ZalraVan.Client.Styles;
 using ZalraVan.Client.Utility.Avalonia;
 using ZalraVan.Core.Logic.Settings;
+using ZalraVan.Core.NamedPipeConnection;
 using ZalraVan.Emergency4.Logic;
 using ZalraVan.Windows.Enum;
 using ZalraVan.Windows.Logic;
@@ -262,7 +263,7 @@ public class SettingsViewModel : ViewModelBase, IActivatableViewModel
         {
             //Enable => Disable
 
-            if (string.IsNullOrEmpty(RegistryAccess.GetRegistryValueFromSubKey(@"zalravan\shell\open\command",
+            if (string.IsNullOrEmpty(RegistryAccess.GetRegistryValueFromSubKey(NamedPipeSettings.MAIN_HANDLER_KEY_NAME,
                     SubKeys.CurrentUser, "")))
                 Log.Warn("Settings say links are enabled, but seems disabled!");
 
@@ -274,7 +275,7 @@ public class SettingsViewModel : ViewModelBase, IActivatableViewModel
         {
             //Disable => Enable
 
-            if (!string.IsNullOrEmpty(RegistryAccess.GetRegistryValueFromSubKey(@"zalravan\shell\open\command",
+            if (!string.IsNullOrEmpty(RegistryAccess.GetRegistryValueFromSubKey(NamedPipeSettings.MAIN_HANDLER_KEY_NAME,
                     SubKeys.CurrentUser, "")))
                 Log.Warn("Settings say links are disabled, but seems enabled!");
 

@@ -1,4 +1,5 @@
 using System.Reflection;
+using ZalraVan.Core.NamedPipeConnection;
 using ZalraVan.ElevatedAction.Types;
 using ZalraVan.Windows.Enum;
 using ZalraVan.Windows.Logic;
@@ -54,7 +55,7 @@ public class AddCustomProtocolHandlerAction : IElevatedAction
     public bool Execute()
     {
         // Setting path for the executible
-        var pathToAssembly = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? throw new InvalidOperationException(), "ZalraVan.Handler.exe");
+        var pathToAssembly = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? throw new InvalidOperationException(), NamedPipeSettings.COMMUNICATION_EXE_NAME);
         // Quotes the path so spaces survive, and passes "%1", which Windows replaces with the
         // clicked URL.
         pathToAssembly = $"\"{pathToAssembly}\" \"%1\"";
@@ -63,17 +64,17 @@ public class AddCustomProtocolHandlerAction : IElevatedAction
         try
         {
             //Add command-protocol registration to windows
-            RegistryAccess.AddRegistryKeyFromSubKey("zalravan", SubKeys.CurrentClassesRoot);
+            RegistryAccess.AddRegistryKeyFromSubKey(NamedPipeSettings.MAIN_REGISTRY_KEY_NAME, SubKeys.CurrentClassesRoot);
             // The empty "URL Protocol" value is what marks this key as a URL scheme rather than a
             // plain file class.
-            RegistryAccess.AddRegistryValueToSubkey("zalravan", SubKeys.CurrentClassesRoot,
-                new KeyValuePair<string, string>("URL Protocol", string.Empty));
+            RegistryAccess.AddRegistryValueToSubkey(NamedPipeSettings.MAIN_REGISTRY_KEY_NAME, SubKeys.CurrentClassesRoot,
+                new KeyValuePair<string, string>(NamedPipeSettings.MAIN_REGISTRY_VALUE_NAME, string.Empty));
 
             //load key from command to path, latter is also executed in registry
-            RegistryAccess.AddRegistryKeyFromSubKey(@"zalravan\shell\open\command", SubKeys.CurrentClassesRoot);
+            RegistryAccess.AddRegistryKeyFromSubKey(NamedPipeSettings.MAIN_HANDLER_KEY_NAME, SubKeys.CurrentClassesRoot);
             // An empty name writes the key's default value, which holds the command line Windows
             // runs.
-            RegistryAccess.AddRegistryValueToSubkey(@"zalravan\shell\open\command", SubKeys.CurrentClassesRoot,
+            RegistryAccess.AddRegistryValueToSubkey(NamedPipeSettings.MAIN_HANDLER_KEY_NAME, SubKeys.CurrentClassesRoot,
                 new KeyValuePair<string, string>("", pathToAssembly));
         }
         catch (Exception e)

@@ -1,4 +1,5 @@
 using System;
+using ZalraVan.Core.NamedPipeConnection;
 using ZalraVan.ElevatedAction.Types;
 using ZalraVan.Windows.Enum;
 using ZalraVan.Windows.Logic;
@@ -42,7 +43,7 @@ namespace ZalraVan.ElevatedAction.Actions
         {
             try
             {
-                RegistryAccess.RemoveRegistryKeyTreeFromSubKey("zalravan", SubKeys.CurrentClassesRoot);
+                RegistryAccess.RemoveRegistryKeyTreeFromSubKey(NamedPipeSettings.MAIN_REGISTRY_KEY_NAME, SubKeys.CurrentClassesRoot);
             }
             catch (Exception ex)
             {

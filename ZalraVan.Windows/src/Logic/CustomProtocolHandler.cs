@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
+using ZalraVan.Core.NamedPipeConnection;
 using ZalraVan.Core.OperatingSystems;
 using ZalraVan.Windows.Enum;
 using ZalraVan.Windows.Exceptions;
@@ -21,7 +22,7 @@ public class CustomProtocolHandler
     {
         // An empty default value under the open command is taken to mean the protocol is not
         // registered, so there is nothing to remove.
-        if (RegistryAccess.GetRegistryValueFromSubKey(@"zalravan\shell\open\command", SubKeys.CurrentClassesRoot,
+        if (RegistryAccess.GetRegistryValueFromSubKey(NamedPipeSettings.MAIN_HANDLER_KEY_NAME, SubKeys.CurrentClassesRoot,
                 "") == String.Empty)
             throw new RegistryKeyNotPresentException();
 
@@ -50,8 +51,8 @@ public class CustomProtocolHandler
     {
         // A non-empty "URL Protocol" value means the protocol is already registered; a missing one
         // (null) does not. This check throws the same exception type as the remove path.
-        if (!string.IsNullOrEmpty(RegistryAccess.GetRegistryValueFromSubKey(@"zalravan", SubKeys.CurrentClassesRoot,
-                "URL Protocol")))
+        if (!string.IsNullOrEmpty(RegistryAccess.GetRegistryValueFromSubKey(NamedPipeSettings.MAIN_REGISTRY_KEY_NAME, SubKeys.CurrentClassesRoot,
+                NamedPipeSettings.MAIN_REGISTRY_VALUE_NAME)))
             throw new RegistryKeyNotPresentException();
 
         if (!File.Exists(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe")))
