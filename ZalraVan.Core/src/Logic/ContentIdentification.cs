@@ -20,26 +20,26 @@ public class ContentIdentification
     /// </summary>
     public static (long Size, ulong checkSumValue) CreateContentHashForDirectory(DirectoryInfo directory)
     {
-        long  size  = 0;
-        ulong cSumm = 0;
+        long  size     = 0;
+        ulong checkSum = 0;
 
         foreach (var subDir in directory.EnumerateDirectories())
         {
-            (long Size, ulong checkSumValue) = CreateContentHashForDirectory(subDir);
-            size += Size;
+            var (subDirSize, subDirCheckSum) = CreateContentHashForDirectory(subDir);
+            size += subDirSize;
             // Subfolder checksums are XORed in the same way as files, so the tree structure does
             // not change the result.
-            cSumm ^= checkSumValue;
+            checkSum ^= subDirCheckSum;
         }
 
         foreach (var info in directory.EnumerateFiles())
         {
             size  += info.Length;
             using var stream = info.OpenRead();
-            cSumm ^= xxHash64.ComputeHash(stream);
+            checkSum ^= xxHash64.ComputeHash(stream);
         }
 
-        return (size, cSumm);
+        return (size, checkSum);
     }
 
     /// <summary>

@@ -65,7 +65,7 @@ namespace ZalraVan.Core.Logic
         ModStoreProjectItemsCache    _projectItemsCache;
 
 
-        public void Load  ()
+        public void Load()
         {
             // Load cache
             if (!Directory.Exists(Path.GetDirectoryName(Settings.Settings.AppSettings.ProjectItemCache)))
@@ -88,12 +88,12 @@ namespace ZalraVan.Core.Logic
 
         public ObservableCollection<ProjectListItem> GetProjectOverview()
         {
-            return (ProjectItemsCache.GetCacheContent().Item2);
+            return ProjectItemsCache.GetCacheContent().Item2;
         }
 
         public ObservableCollection<Project> GetProjectsList()
         {
-            return (ProjectCache.GetCacheContent().Item2);
+            return ProjectCache.GetCacheContent().Item2;
         }
 
         public Project GetProjectById(string id)
@@ -107,7 +107,7 @@ namespace ZalraVan.Core.Logic
         /// </summary>
         public bool GetReleaseAndProjectByProjectFileHash(string hash, out (Release release, Project project) result)
         {
-            result = (default, default)!;
+            result = (default, default);
 
             Project project = null;
             Release release = null;
@@ -122,11 +122,11 @@ namespace ZalraVan.Core.Logic
                 release = project
                          ?.Releases.FirstOrDefault(x =>
                                                        string.Equals(x.Hash, hash,
-                                                                     StringComparison.CurrentCultureIgnoreCase))!;
+                                                                     StringComparison.CurrentCultureIgnoreCase));
 
                 result.project = GetProjectsList()
                     .FirstOrDefault(x => x.Releases.Any(y => string.Equals(y.Hash, hash,
-                                                                           StringComparison.CurrentCultureIgnoreCase)) == true)!;
+                                                                           StringComparison.CurrentCultureIgnoreCase)));
                 result.release = release;
             }
 

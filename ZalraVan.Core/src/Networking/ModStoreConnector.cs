@@ -14,13 +14,13 @@ namespace ZalraVan.Core.Networking
 {
     public class ModStoreConnector
     {
-        private static string _getModStoreUrl => Settings.AppSettings.ModStoreUrl;
+        private static string ModStoreUrl => Settings.AppSettings.ModStoreUrl;
         /// <summary>
         /// Returns an empty list on HTTP 500 and throws on any other status that is not OK.
         /// </summary>
         internal static ObservableCollection<ProjectListItem> LoadProjects()
         {
-            using var client = RestConnectionProvider.GetRestClient(_getModStoreUrl);
+            using var client = RestConnectionProvider.GetRestClient(ModStoreUrl);
             var request = new RestRequest("/"+ApiVersion+"/projects");
             request.Method = Method.Get;
 
@@ -44,7 +44,7 @@ namespace ZalraVan.Core.Networking
 
         internal static Project LoadProjectById(string projectId)
         {
-            using var client  = RestConnectionProvider.GetRestClient(_getModStoreUrl);
+            using var client  = RestConnectionProvider.GetRestClient(ModStoreUrl);
             var request = new RestRequest("/"+ApiVersion+"/projects/{project}");
             request.Method = Method.Get;
             // The id fills the {project} segment in the path.
@@ -75,7 +75,7 @@ namespace ZalraVan.Core.Networking
         /// Starts the download and returns at once; progress and completion come through the given
         /// handlers.
         /// </summary>
-        public static void DownloadReleaseForProjectAsync(ZalraVan.Core.Data.NetworkRequest.Artifact download, string target, DownloadProgressChangedEventHandler ClientOnDownloadProgressChanged, AsyncCompletedEventHandler ClientOnDownloadComplete)
+        public static void DownloadReleaseForProjectAsync(Artifact download, string target, DownloadProgressChangedEventHandler clientOnDownloadProgressChanged, AsyncCompletedEventHandler clientOnDownloadComplete)
         {
             WebClient client = new WebClient
             {
@@ -85,11 +85,11 @@ namespace ZalraVan.Core.Networking
                 }
             };
 
-            var _fileUri = new Uri(download.Href);
+            var fileUri = new Uri(download.Href);
 
-            client.DownloadProgressChanged += ClientOnDownloadProgressChanged;
-            client.DownloadFileCompleted += ClientOnDownloadComplete;
-            client.DownloadFileAsync(_fileUri, target);
+            client.DownloadProgressChanged += clientOnDownloadProgressChanged;
+            client.DownloadFileCompleted += clientOnDownloadComplete;
+            client.DownloadFileAsync(fileUri, target);
         }
     }
 }
