@@ -57,8 +57,8 @@ namespace ZalraVan.Client.Styles
 
         private StyleConfig()
         {
-            var LightStyleUri = new Uri("avares://ZalraVan.Client/Styles/Theme/CustomStyleLight.xaml");
-            LightStyle = new StyleInclude(LightStyleUri) { Source = LightStyleUri };
+            var lightStyleUri = new Uri("avares://ZalraVan.Client/Styles/Theme/CustomStyleLight.xaml");
+            LightStyle = new StyleInclude(lightStyleUri) { Source = lightStyleUri };
 
             var darkStyleUri = new Uri("avares://ZalraVan.Client/Styles/Theme/CustomStyleDark.xaml");
             DarkStyle = new StyleInclude(darkStyleUri) { Source = darkStyleUri };
@@ -67,9 +67,7 @@ namespace ZalraVan.Client.Styles
 
         public static string? GetSelectedStyle()
         {
-            var setting = Settings.AppSettings.AppStyle;
-
-            return setting;
+            return Settings.AppSettings.AppStyle;
         }
         public static void LoadSelectedStyle()
         {
@@ -115,8 +113,7 @@ namespace ZalraVan.Client.Styles
         {
             // True when the name matches none of the three theme names, so only a known theme name
             // is stored; null and unknown strings return before anything is saved or applied.
-            var b = GetStyles.All(x => x != style);
-            if (b)
+            if (GetStyles.All(x => x != style))
             {
                 return;
             }

@@ -23,16 +23,16 @@ public static class Tools
 
         // First throws if the project is missing from the overview.
         var project = ModStoreLoader.ModStoreContent.GetProjectOverview()
-            .First(x => x.Id == result.Item2.Id);
+            .First(x => x.Id == result.project.Id);
 
         if (project.LatestHash == currentFileHash) return false;
 
-        var tryParseInstalledVersion = Version.TryParse(installedVersionNumber, out var v1);
-        var tryParseLatestAvailableVersion = Version.TryParse(project.LatestVersion, out var v2);
+        var tryParseInstalledVersion = Version.TryParse(installedVersionNumber, out var installedVersion);
+        var tryParseLatestAvailableVersion = Version.TryParse(project.LatestVersion, out var latestAvailableVersion);
 
         // Treated as outdated when either version fails to parse, since the hashes already differ.
         if (!tryParseInstalledVersion || !tryParseLatestAvailableVersion) return true;
 
-        return v2 > v1;
+        return latestAvailableVersion > installedVersion;
     }
 }
