@@ -30,19 +30,19 @@ public class CustomProtocolHandler
             throw new FileNotFoundException(
                 $"Unable to load file: {Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe")}]");
 
-        ProcessStartInfo p = new ProcessStartInfo(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe"),
+        ProcessStartInfo startInfo = new ProcessStartInfo(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe"),
             "RemoveCustomProtocolHandlerCommand");
-        p.WindowStyle = ProcessWindowStyle.Hidden;
+        startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
         if (Platform.IsWindows)
         {
             // The runas verb asks for elevation and only takes effect together with
             // UseShellExecute.
-            p.Verb = "runas";
-            p.UseShellExecute = true;
+            startInfo.Verb = "runas";
+            startInfo.UseShellExecute = true;
         }
 
-        var appProcess = Process.Start(p);
+        var appProcess = Process.Start(startInfo);
         // If the start returns no process, nothing is awaited.
         await appProcess?.WaitForExitAsync();
     }
@@ -59,17 +59,17 @@ public class CustomProtocolHandler
             throw new FileNotFoundException(
                 $"Unable to load file: {Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe")}]");
 
-        ProcessStartInfo p = new ProcessStartInfo(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe"),
+        ProcessStartInfo startInfo = new ProcessStartInfo(Path.Combine(currentAppPath, "ZalraVan.ElevatedAction.exe"),
             "AddCustomProtocolHandlerCommand");
-        p.WindowStyle = ProcessWindowStyle.Hidden;
+        startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
         if (Platform.IsWindows)
         {
-            p.Verb = "runas";
-            p.UseShellExecute = true;
+            startInfo.Verb = "runas";
+            startInfo.UseShellExecute = true;
         }
 
-        var appProcess = Process.Start(p);
+        var appProcess = Process.Start(startInfo);
         await appProcess?.WaitForExitAsync();
     }
 }

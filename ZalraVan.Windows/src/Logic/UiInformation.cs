@@ -16,7 +16,7 @@ public class UiInformation : IUiInformation
         // Off Windows, or when the value is missing, the answer is false.
         if (result == null) return false;
 
-        var isDarkMode = result switch
+        var appsUseLightTheme = result switch
         {
             "0" => false,
             "1" => true,
@@ -24,7 +24,7 @@ public class UiInformation : IUiInformation
         };
 
         // Returns true only for "0"; "1", any other text, or an empty string returns false.
-        if (string.IsNullOrEmpty(result) | isDarkMode) return false;
+        if (string.IsNullOrEmpty(result) | appsUseLightTheme) return false;
 
         return true;
     }
